@@ -43,9 +43,9 @@ namespace Sage.CRE.Business.AP.Desktop
 
                 ArgumentValidator.ValidateNonNullReference(this.DataFolder, "DataFolder", "Desktop");
 
+                IDbConnection conn = new Sage.Data.CRE.tsDbConnection();
                 try
                 {
-                    IDbConnection conn = new Sage.Data.CRE.tsDbConnection();
                     conn.ConnectionString = string.Format("provider=Accounting Data;dbq={0};uid={1};pwd={2};do_compatibility_check=true;", new object[]
                     {
                         this.DataFolder,
@@ -61,9 +61,6 @@ namespace Sage.CRE.Business.AP.Desktop
                     int records;
                     DataSet ds = (DataSet)cmd.Execute(out records);
                     DataTable dt = ds.Tables[0];
-                    // The connection is closed only on success; an exception before this line
-                    // skips the close.
-                    conn.Close();
                     // Only the first control row is read; an empty table throws here and the
                     // cached value is returned.
                     DataRow dr = dt.Rows[0];
@@ -96,6 +93,10 @@ namespace Sage.CRE.Business.AP.Desktop
                 catch (Exception error)
                 {
                     this.LogProblems(error);
+                }
+                finally
+                {
+                    conn.Close();
                 }
 
                 // Cleared whether or not the read succeeded.

@@ -19,11 +19,6 @@ namespace Sage.Data.CRE
         /// </summary>
         public override string ConnectionString
         {
-            get
-            {
-                return base.ConnectionString;
-            }
-
             set
             {
                 object dataFolder = null;

@@ -55,11 +55,16 @@ namespace Sage.CRE.Business.AP.Desktop.Tests
             policy.HeaderChanged = true;
             policy.DataFolder = Directory.CreateTempSubdirectory().FullName;
             bool answer = policy.Evaluate();
+            string db = Path.Combine(policy.DataFolder, "AccountingData.db");
+            File.Create(db).Close();
+            policy.Evaluate();
             Console.SetError(error);
 
             Assert.True(answer);
             Assert.Contains("Unable to read DCAUTH1, DCAUTH2, DCAUTH3, DCAUTH4, or DCAUTH5 in APM_MASTER_AP_CONTROLS file.\nSQLite Error", log.ToString());
             Assert.False(policy.HeaderChanged);
+            SqliteConnection.ClearAllPools();
+            Assert.DoesNotContain(new DirectoryInfo("/proc/self/fd").GetFiles(), fd => fd.LinkTarget == db);
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace Sage.CRE.Business.AP.Desktop
 
                 ArgumentValidator.ValidateNonNullReference(this.DataFolder, "DataFolder", "Desktop");
 
-                IDbConnection conn = new Sage.Data.CRE.tsDbConnection();
+                IDbConnection conn = new tsDbConnection();
                 try
                 {
                     conn.ConnectionString = string.Format("provider=Accounting Data;dbq={0};uid={1};pwd={2};do_compatibility_check=true;", new object[]
@@ -53,7 +53,7 @@ namespace Sage.CRE.Business.AP.Desktop
                         this.Password
                     });
                     conn.Open();
-                    tsDbCommand cmd = ((tsDbCommand)conn.CreateCommand());
+                    tsDbCommand cmd = (tsDbCommand)conn.CreateCommand();
                     cmd.CommandType = CommandType.Text;
 
                     cmd.CommandText = "select DCAUTH1, DCAUTH2, DCAUTH3, DCAUTH4, DCAUTH5 from APM_MASTER_AP_CONTROLS";

@@ -46,12 +46,10 @@ namespace Sage.CRE.Business.AP.Desktop
                 IDbConnection conn = new tsDbConnection();
                 try
                 {
-                    conn.ConnectionString = string.Format("provider=Accounting Data;dbq={0};uid={1};pwd={2};do_compatibility_check=true;", new object[]
-                    {
+                    conn.ConnectionString = string.Format("provider=Accounting Data;dbq={0};uid={1};pwd={2};do_compatibility_check=true;",
                         this.DataFolder,
                         this.UserID,
-                        this.Password
-                    });
+                        this.Password);
                     conn.Open();
                     tsDbCommand cmd = (tsDbCommand)conn.CreateCommand();
                     cmd.CommandType = CommandType.Text;
@@ -111,7 +109,7 @@ namespace Sage.CRE.Business.AP.Desktop
         /// <param name="error">Exception.</param>
         private void LogProblems(Exception error)
         {
-            string message = string.Format("Unable to read {0}, {1}, {2}, {3}, or {4} in {5} file.", new object[] { AUTH_FIELD1, AUTH_FIELD2, AUTH_FIELD3, AUTH_FIELD4, AUTH_FIELD5, this.File });
+            string message = string.Format("Unable to read {0}, {1}, {2}, {3}, or {4} in {5} file.", AUTH_FIELD1, AUTH_FIELD2, AUTH_FIELD3, AUTH_FIELD4, AUTH_FIELD5, this.File);
 
             if (error == null)
             {

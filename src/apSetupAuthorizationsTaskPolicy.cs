@@ -72,11 +72,11 @@ namespace Sage.CRE.Business.AP.Desktop
 
                     // HideValue must parse as an integer; "0" gives false and any other integer
                     // gives true, and a non-numeric value throws into the catch below.
-                    bool policyValue = Convert.ToBoolean(Convert.ToInt32(this.HideValue));
+                    bool hideValue = Convert.ToBoolean(Convert.ToInt32(this.HideValue));
 
                     // The entry shows when at least one of the five flags differs from the hide
                     // value; only when all five equal it is the entry hidden.
-                    if ((isUsed != policyValue) || (isUsed2 != policyValue) || (isUsed3 != policyValue) || (isUsed4 != policyValue) || (isUsed5 != policyValue))
+                    if ((isUsed != hideValue) || (isUsed2 != hideValue) || (isUsed3 != hideValue) || (isUsed4 != hideValue) || (isUsed5 != hideValue))
                     {
                         policyVal = true;
                     }
